@@ -24,7 +24,7 @@ public class Ammo : MonoBehaviour
 	void OnCollisionEnter(Collision collision)
 	{
 		//If map obstacle, stop
-		if(collision.transform.gameObject.layer == LevelManager.Instance.m_LayerMask)
+		if(((1 << collision.transform.gameObject.layer) & LevelManager.Instance.m_LayerMask) != 0)
 		{
 			rigidbody.velocity = Vector3.zero;
 		}

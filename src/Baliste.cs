@@ -16,9 +16,9 @@ public class Baliste : Weapon
     public void UpdateVerticalOrientation()
     {
 
-        // Reads mouse Y every frame; Input.touches[0] throws when no touch is active.
+        // Reads mouse Y every frame; the arm only moves while a touch is held past its first frame.
         float newAngle = verticalSpeed * Input.GetAxis("Mouse Y");
-        if (Input.touches[0].phase != TouchPhase.Began)
+        if (Input.touchCount > 0 && Input.touches[0].phase != TouchPhase.Began)
         {
             balisteArm.Rotate(newAngle, 0, 0);
         }
