@@ -49,6 +49,7 @@ public static class Scene
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;
+		go.transform.localRotation = Quaternion.identity;
 		go.transform.position = position;
 		return go;
 	}
