@@ -34,7 +34,7 @@ public class Ammo : MonoBehaviour
 		Destroy(gameObject, 5f);
 		StartCoroutine(C_SetMode(5f));
 		
-		StopCoroutine(GameManager.s_Instance.C_TravellingSecurity(8f));
+		GUIManager.Instance.StopCoroutine(GameManager.s_Instance.m_TravellingSecurity);
 	}
 	
 

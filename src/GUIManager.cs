@@ -274,7 +274,7 @@ public class GUIManager : MonoBehaviour
                 if (GameManager.s_Instance.m_CurrentFireVelocityRatio != 0f && GameManager.s_Instance.m_LastFireButtonHold <= (Time.time - 2 * Time.deltaTime))
                 {
                     StartCoroutine(GameManager.s_Instance.m_CurrentWeapon.C_Shoot());
-                    StartCoroutine(GameManager.s_Instance.C_TravellingSecurity(8f));
+                    StartCoroutine(GameManager.s_Instance.m_TravellingSecurity = GameManager.s_Instance.C_TravellingSecurity(8f));
                     GameManager.s_Instance.m_CurrentAmmo = GameManager.s_Instance.m_CurrentWeapon.m_newAmmo;
                 }
             }
@@ -284,7 +284,7 @@ public class GUIManager : MonoBehaviour
             if (GameManager.s_Instance.m_CurrentFireVelocityRatio >= 59.5f)
             {
                 StartCoroutine(GameManager.s_Instance.m_CurrentWeapon.C_Shoot());
-                StartCoroutine(GameManager.s_Instance.C_TravellingSecurity(8f));
+                StartCoroutine(GameManager.s_Instance.m_TravellingSecurity = GameManager.s_Instance.C_TravellingSecurity(8f));
                 GameManager.s_Instance.m_CurrentAmmo = GameManager.s_Instance.m_CurrentWeapon.m_newAmmo;
             }
         }
@@ -298,11 +298,11 @@ public class GUIManager : MonoBehaviour
                 if (GameManager.s_Instance.m_CurrentWeapon.m_Type == Weapon.Type.Trebuchet)
                 {
                     // Trebuchet shots get a longer travelling timeout, 15 s rather than 8 s.
-                    StartCoroutine(GameManager.s_Instance.C_TravellingSecurity(15f));
+                    StartCoroutine(GameManager.s_Instance.m_TravellingSecurity = GameManager.s_Instance.C_TravellingSecurity(15f));
                 }
                 else
                 {
-                    StartCoroutine(GameManager.s_Instance.C_TravellingSecurity(8f));
+                    StartCoroutine(GameManager.s_Instance.m_TravellingSecurity = GameManager.s_Instance.C_TravellingSecurity(8f));
                 }
                 // C_Shoot sets m_newAmmo before its first yield, so the reference is valid here.
                 GameManager.s_Instance.m_CurrentAmmo = GameManager.s_Instance.m_CurrentWeapon.m_newAmmo;

@@ -42,6 +42,7 @@ public class GameManager : MonoBehaviour
 	public Weapon m_CurrentWeapon;
 	public float m_LastFireButtonHold;
 	public GameObject m_CurrentAmmo;
+	public IEnumerator m_TravellingSecurity;
 
 	/// <summary>
 	/// The level must be initialised first, since the castle placement and the grid coordinate

@@ -77,9 +77,9 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public static Vector3 GetMapToWorldCoord(int xPosition, int yPosition)
 	{
-		return new Vector3(yPosition + s_Instance.transform.position.z - s_Instance.m_yDimention / 2 + 0.5f,
+		return new Vector3(yPosition + s_Instance.transform.position.x - s_Instance.m_yDimention / 2 + 0.5f,
 		                   0,
-		                   xPosition + s_Instance.transform.position.x - s_Instance.m_xDimention / 2 + 0.5f);
+		                   xPosition + s_Instance.transform.position.z - s_Instance.m_xDimention / 2 + 0.5f);
 	}
 
 	public static Vector3 GetLevelCursorPosition()

@@ -263,7 +263,8 @@ public class GameTests
 		h.Run("wait 1");
 		Assert.True(ammo == null);
 		h.Run("click EndTurn");
-		h.Run("wait 0.02");
+		h.Run("wait 9");
+		Assert.Equal(GameManager.State.Edit, Game.m_State);
 		Assert.False(LevelManager.CheckAreaFree(20, 50, 1, 1));
 	}
 
