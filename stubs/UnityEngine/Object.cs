@@ -145,7 +145,7 @@ namespace UnityEngine
 		internal bool m_Awoken, m_Started;
 
 		public void StartCoroutine(IEnumerator routine) { Engine.StartCoroutine(this, routine); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(routine); }
+		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
 	}
 
 	public sealed class Transform : Component
