@@ -288,7 +288,7 @@ public class GameManager : MonoBehaviour
 			{
 				// An item placed during this turn can move anywhere in the zone; otherwise the
 				// move is limited by its saved position.
-				if (gi.m_JustPlaced || m_CurrentPlayer.ValidGameItemMovemen(i,j,gi))
+				if (gi.m_JustPlaced || m_CurrentPlayer.ValidGameItemMovement(i,j,gi))
 				{
 					gi.m_xCurrentGridPosition = i;
 					gi.m_yCurrentGridPosition = j;

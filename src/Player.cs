@@ -70,7 +70,7 @@ public class Player : MonoBehaviour
 		}
 	}
 
-	public bool ValidGameItemMovemen(int x, int y, GameItem item)
+	public bool ValidGameItemMovement(int x, int y, GameItem item)
 	{
 		// The move is measured from the saved position, not the current one, with a strict limit:
 		// an m_MaxMovement of 6 allows at most 2 cells on each axis.

@@ -326,8 +326,8 @@ public class GameTests
 		Assert.False(P1.ValidGameItemPosition(149, 10, 3, 3));
 		Assert.False(P2.ValidGameItemPosition(150, 10, 3, 3));
 		Wall wall = (Game.m_WallsPrefab[Wall.Type.Small] as GameObject).GetComponent<Wall>();
-		Assert.True(P1.ValidGameItemMovemen(1, 1, wall));
-		Assert.False(P1.ValidGameItemMovemen(2, 0, wall));
+		Assert.True(P1.ValidGameItemMovement(1, 1, wall));
+		Assert.False(P1.ValidGameItemMovement(2, 0, wall));
 		castle.m_LeftCastleRocks = 2;
 		h.Run("wait 0.02");
 		Assert.False(castle.m_Destroyed);
