@@ -93,7 +93,7 @@ public class Castle : MonoBehaviour
 
         // With 75 percent, destroyed once fewer than 25 percent of rocks remain, e.g. 24 of 100.
         // Zero max rocks gives NaN, which compares false.
-        m_Destroyed = ((float) m_LeftCastleRocks/(float) m_MaxCastleRocks) < (1 - (m_DestructionPercent * 0.01));
+        m_Destroyed = ((float) m_LeftCastleRocks/m_MaxCastleRocks) < (1 - (m_DestructionPercent * 0.01));
     }
 
     public void SetPhysics(bool active)

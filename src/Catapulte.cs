@@ -36,8 +36,7 @@ public class Catapulte : Weapon
         // degree.
         while (Mathf.Abs(catapulteArm.localRotation.eulerAngles.x - m_DefaultAngle) > 1f)
         {
-            float currentXAngle = Mathf.Lerp(currentEuler.x, m_DefaultAngle, 0.5f);
-            currentEuler.x = currentXAngle;
+            currentEuler.x = Mathf.Lerp(currentEuler.x, m_DefaultAngle, 0.5f);
             catapulteArm.localRotation = Quaternion.Euler(currentEuler);
 
             yield return 0;

@@ -142,17 +142,17 @@ public class GameManager : MonoBehaviour
 		foreach (Weapon item in m_CurrentPlayer.m_Weapons)
 		{
 			// Only the current player's edit planes are shown, and only in Build or Edit.
-			item.m_EditPlane.active = true && active;
+			item.m_EditPlane.active = active;
 			item.m_EditPlane.renderer.material.color = Color.grey;
 		}
 
 		foreach (Wall item in m_CurrentPlayer.m_Walls)
 		{
-			item.m_EditPlane.active = true && active;
+			item.m_EditPlane.active = active;
 			item.m_EditPlane.renderer.material.color = Color.grey;
 		}
 
-		m_CurrentPlayer.m_Castle.m_EditPlane.active = true && active;
+		m_CurrentPlayer.m_Castle.m_EditPlane.active = active;
 		// The item being dragged is drawn black over the grey of the others.
 		if (m_CurrentGameItem) m_CurrentGameItem.GetComponent<GameItem>().m_EditPlane.renderer.material.color = Color.black;
 
